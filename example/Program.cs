@@ -21,10 +21,10 @@ var ball = game.playerBall;
 Console.WriteLine($"Game (scene {SceneManager.GetActiveScene().buildIndex}): {game.bestScoreText.text}, ball {ball.GetComponent<SpriteRenderer>().sprite.name}");
 Host.Run(2);
 Console.WriteLine($"Ball dropped with velocity {ball.GetComponent<Rigidbody2D>().velocity.y}");
-Hold(900);
+Scenes.Hold(900);
 Host.Run(0.5f);
 Console.WriteLine("Touch on the right: ring at " + game.transform.eulerAngles.z);
-Hold(100);
+Scenes.Hold(100);
 Host.Run(1);
 Console.WriteLine("Touch on the left: ring at " + game.transform.eulerAngles.z);
 Input.held = false;
@@ -57,9 +57,3 @@ Console.WriteLine($"Buy skin1: unlocked {skin.isUnlocked}, coins {skin.totalCoin
 
 GameObject.Find("billing").GetComponent<InAppBtn>().PurchaseCall(InAppBtn.SKU_BUY_PRO);
 Console.WriteLine("In-app purchase of pro: RemoveAds " + PlayerPrefs.GetInt("RemoveAds"));
-
-static void Hold(float x)
-{
-	Input.held = true;
-	Input.mousePosition = new Vector3(x, 960, 0);
-}

@@ -148,6 +148,13 @@ public static class Scenes
 		game.gameOverPanel = panel;
 	}
 
+	/// <summary>A touch held at screen x (1080 pixels wide) until Input.held is cleared.</summary>
+	public static void Hold(float x)
+	{
+		Input.held = true;
+		Input.mousePosition = new Vector3(x, 960, 0);
+	}
+
 	/// <summary>The ball enters a trigger: a coin or a spike.</summary>
 	public static void Trigger(GameObject ball, GameObject other) =>
 		ball.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());

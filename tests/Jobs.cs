@@ -36,18 +36,12 @@ public class Jobs
 	static CHARACTER_SCRIPT Skin(int id) => GameObject.Find("skin" + id).GetComponent<CHARACTER_SCRIPT>();
 	static int Scene => SceneManager.GetActiveScene().buildIndex;
 
-	static void Touch(float x)
-	{
-		Input.held = true;
-		Input.mousePosition = new Vector3(x, 960, 0);
-	}
-
 	[Fact]
 	public void RunStartsWithSkinBestSpikesThenDropsTheBall()
 	{
 		APPCONSTANTS.SetHighScore(7);
 		var game = Play(2);
-		var velocity = game.playerBall.GetComponent<Rigidbody2D>();
+		var body = game.playerBall.GetComponent<Rigidbody2D>();
 		Assert.Same(game.SkinsArray[2], game.playerBall.GetComponent<SpriteRenderer>().sprite);
 		Assert.Equal("Best : 7", game.bestScoreText.text);
 		Assert.Equal(1, APPCONSTANTS.GetGamplayed());
@@ -57,9 +51,9 @@ public class Jobs
 		Assert.All(game.SetOfSpikes, set => Assert.Equal(new[] { "In" }, Spike(set).triggers));
 		Host.Run(0.5f);
 		Assert.Single(game.SetOfSpikes, set => Spike(set).triggers.Contains("Out"));
-		Assert.Equal(0, velocity.velocity.y);
+		Assert.Equal(0, body.velocity.y);
 		Host.Run(0.5f);
-		Assert.Equal(-game.ballSpeed, velocity.velocity.y);
+		Assert.Equal(-game.ballSpeed, body.velocity.y);
 		Assert.Equal(7, APPCONSTANTS.GetHighScore());
 	}
 
@@ -67,10 +61,10 @@ public class Jobs
 	public void TouchOnEachHalfTurnsTheRingItsOwnWayButNotAsTheRunEnds()
 	{
 		var game = Play();
-		Touch(900);
+		Scenes.Hold(900);
 		Host.Run(0.5f);
 		Assert.Equal(-game.rotateSpeed / 2, game.transform.eulerAngles.z, 3);
-		Touch(100);
+		Scenes.Hold(100);
 		Host.Run(1);
 		Assert.Equal(game.rotateSpeed / 2, game.transform.eulerAngles.z, 3);
 		Scenes.Trigger(game.playerBall, OutSpike(game));
