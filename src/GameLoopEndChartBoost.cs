@@ -22,17 +22,17 @@ public class GameLoopEndChartBoost : MonoBehaviour
             numberofOver++;
             if (numberofOver > 2)
             {
-                Fun();
+                ShowGameLoopEnd();
                 numberofOver = 0;
             }
         }
         else if (MainModeSceneCounter == 0)
         {
-            Fun();
+            ShowGameLoopEnd();
             MainModeSceneCounter = 0;
         }
     }
-    void Fun()
+    void ShowGameLoopEnd()
     {
         // A missing key reads as 0, so ads show until a purchase stores 1.
         if (PlayerPrefs.GetInt("RemoveAds") == 0)
