@@ -31,7 +31,7 @@ public class BALL_SCRIPT : MonoBehaviour {
 			// ChangeCoinPos disables the coin collider before respawning, so the same coin can't
 			// trigger twice before it moves.
 			ChangeCoinPos ();		
-			SpwnSmallBaldParticals (this.transform.position);
+			PlayPickupParticles (this.transform.position);
 		}
 
 
@@ -65,12 +65,11 @@ public class BALL_SCRIPT : MonoBehaviour {
 
 	}
 
-	void SpwnSmallBaldParticals(Vector3 cols){
+	void PlayPickupParticles(Vector3 position){
 		// This is the same object each time, not a copy. A new pickup restarts the one effect at
 		// the new spot.
-		GameObject spkep = smallbaldeParticals;
-		spkep.transform.position = cols;
-		spkep.SetActive (true);
-		spkep.GetComponent<ParticleSystem> ().Play ();
+		smallbaldeParticals.transform.position = position;
+		smallbaldeParticals.SetActive (true);
+		smallbaldeParticals.GetComponent<ParticleSystem> ().Play ();
 	}
 }
