@@ -120,15 +120,15 @@ public class APPCONSTANTS {
 		return PlayerPrefs.GetInt (charName);
 	}
 		
-	const string GamplayKey = "GamplayKey";
+	const string GamesPlayedKey = "GamplayKey";
 	/// <summary>
-	/// Adds to the stored count rather than replacing it, e.g. stored 4 and SetgamePlayed(1) gives
+	/// Adds to the stored count rather than replacing it, e.g. stored 4 and AddGamesPlayed(1) gives
 	/// 5.
 	/// </summary>
-	public static void SetgamePlayed(int pr_value){
-		PlayerPrefs.SetInt(GamplayKey,GetGamplayed() + pr_value);
+	public static void AddGamesPlayed(int count){
+		PlayerPrefs.SetInt(GamesPlayedKey,GetGamesPlayed() + count);
 	}
-	public static int GetGamplayed(){
-		return PlayerPrefs.GetInt (GamplayKey);
+	public static int GetGamesPlayed(){
+		return PlayerPrefs.GetInt (GamesPlayedKey);
 	}
 }

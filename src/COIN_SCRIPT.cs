@@ -8,7 +8,7 @@ public class COIN_SCRIPT : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Counts one game played per run, when the coin starts.
-		APPCONSTANTS.SetgamePlayed (1);
+		APPCONSTANTS.AddGamesPlayed (1);
 		SpawnCoin ();
 	}
 

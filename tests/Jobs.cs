@@ -44,7 +44,7 @@ public class Jobs
 		var body = game.playerBall.GetComponent<Rigidbody2D>();
 		Assert.Same(game.SkinsArray[2], game.playerBall.GetComponent<SpriteRenderer>().sprite);
 		Assert.Equal("Best : 7", game.bestScoreText.text);
-		Assert.Equal(1, APPCONSTANTS.GetGamplayed());
+		Assert.Equal(1, APPCONSTANTS.GetGamesPlayed());
 		Host.Run(0.9f);
 		Assert.All(game.SetOfSpikes, set => Assert.Empty(Spike(set).triggers));
 		Host.Run(0.2f);
@@ -155,7 +155,7 @@ public class Jobs
 		Assert.Equal(3, Scene);
 		Assert.Equal(0, GAMEMANAGER._score);
 		Assert.NotSame(game, GameObject.Find("ring").GetComponent<GAMEMANAGER>());
-		Assert.Equal(2, APPCONSTANTS.GetGamplayed());
+		Assert.Equal(2, APPCONSTANTS.GetGamesPlayed());
 		game = GameObject.Find("ring").GetComponent<GAMEMANAGER>();
 		game.pauseBtn();
 		game.LoadAnyLevel(1);
