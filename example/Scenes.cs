@@ -60,13 +60,13 @@ public static class Scenes
 		var panels = Make("buyPanels");
 		var skins = Sprites("skin", 5);
 		int[] prices = { 0, 2, 20, 50, 0 };
-		for (int id = 0; id < 5; id++)
+		for (int id = 0; id < prices.Length; id++)
 		{
 			var box = Make("box", Inactive(Make("buyPanel" + id, panels)));
 			Add<Image>("skinImage", box);
 			Add<Text>("priceLine", box);
 		}
-		for (int id = 0; id < 5; id++)
+		for (int id = 0; id < prices.Length; id++)
 		{
 			var button = Make("skin" + id);
 			Add<Image>("image", button).sprite = skins[id];
@@ -92,7 +92,7 @@ public static class Scenes
 		var coins = Add<COIN_SCRIPT>("coins");
 		Add<Collider2D>("coin", coins.gameObject, "Coin");
 		coins.SomeRandomPosition = new GameObject[3];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < coins.SomeRandomPosition.Length; i++)
 		{
 			coins.SomeRandomPosition[i] = Make("coinPosition" + i);
 			coins.SomeRandomPosition[i].transform.position = new Vector3(i, 2, 0);

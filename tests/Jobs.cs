@@ -94,7 +94,7 @@ public class Jobs
 		for (int i = 1; i <= 3; i++)
 		{
 			Scenes.Trigger(game.playerBall, Coin);
-			Assert.Equal(positions[i % 3].transform.position.x, Coin.transform.position.x);
+			Assert.Equal(positions[i % positions.Length].transform.position.x, Coin.transform.position.x);
 		}
 		Host.Frame(Step);
 		Assert.Equal("3", game.scoreText.text);
