@@ -8,11 +8,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts as the app does: nothing loaded, empty PlayerPrefs, a network; then the example's scenes.
-public class Jobs
+public class GameTests
 {
 	const float Step = 1 / 32f;
 
-	public Jobs()
+	public GameTests()
 	{
 		Application.Quit();
 		PlayerPrefs.DeleteAll();
@@ -367,7 +367,7 @@ public class Jobs
 		Assert.Contains(line.sprite, game.line_Circle_change);
 	}
 
-	// The rules that the jobs rest on.
+	// The rules that the game rests on.
 
 	[Fact]
 	public void EachSkuGrantsItsOwnRewardAndOwnedPremiumRemovesAds()
