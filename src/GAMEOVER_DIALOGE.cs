@@ -12,7 +12,7 @@ public class GAMEOVER_DIALOGE : MonoBehaviour {
 	static public int rateCounter=0;
     public bool isGamePlay = false;
 
-	string id1 = "YOUR_LEADERBOARD_ID";
+	string leaderboardId = "YOUR_LEADERBOARD_ID";
 
 	/// <summary>
 	/// Runs each time the game-over panel is shown.
